@@ -30,9 +30,9 @@ namespace Midafen.Tmd
 				path = Path.GetDirectoryName(path);
 			}
 			
-			// The result always has exactly one trailing backslash: a missing "C:\dir\file.txt"
+			// The result always has exactly one trailing separator: a missing "C:\dir\file.txt"
 			// gives "C:\dir\".
-			path = path.TrimEnd('\\') + @"\";
+			path = path.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
 			
 			return path;
 		}

@@ -65,6 +65,8 @@ namespace Midafen.Tmd
 			string myDocsDir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
 			string appDataDir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
 			appDataDir = System.IO.Path.Combine(appDataDir, @"Midafen\Tmd");
+			// The histories and startup.bat live there.
+			System.IO.Directory.CreateDirectory(appDataDir);
 
 			// get the directory to start with
 			string startDir = "";
@@ -569,7 +571,7 @@ namespace Midafen.Tmd
 			tv_Folders.ExpandDir(EnvVars.StartDir);
 
 			// shell header
-			ResourceManager resourceManager = new ResourceManager("Midafen.Tmd.Resources", System.Reflection.Assembly.GetEntryAssembly());
+			ResourceManager resourceManager = new ResourceManager("Midafen.Tmd.Resources", typeof(MainForm).Assembly);
 			string shellHeader = resourceManager.GetString("ShellHeader");
 			tb_Output.AppendText(shellHeader);
 

@@ -109,18 +109,19 @@ namespace Midafen.Tmd {
 		private void outputReader() {
 			while (this.readOutput) {
 				if (shell != null && shell.StdOut != null) {
-					char[] buffer = new char[64];
-					// Reads at most 64 characters per pass; the two readers append in whatever
-					// order data arrives, so output and error text may interleave.
+					char[] buffer = new char[4096];
+					// Asks for more than the reader buffers (1 KB), so each pass takes all that has
+					// come: under Mono, characters left in its buffer wait for the next output.
+					// The two readers append in whatever order data arrives, so output and error
+					// text may interleave.
 					int read = shell.StdOut.Read(buffer, 0, buffer.Length);
-					if (read != -1) {	// Es wurde etwas gelesen
+					if (read > 0) {	// Es wurde etwas gelesen
 						string readString = string.Empty;
 						for (int i = 0; i < read; i++) {
 							readString += buffer[i];
 						}
 
-						// Called from the reader thread, not the UI thread.
-						this.AppendText(readString);
+						this.appendOutput(readString);
 					} else {			// Ausgabestrom vorübergehend leer
 						// Waits 50 milliseconds before polling again, to avoid a busy loop.
 						Thread.Sleep(50);
@@ -135,15 +136,15 @@ namespace Midafen.Tmd {
 		private void errorReader() {
 			while (this.readOutput) {
 				if (shell != null && shell.StdErr != null) {
-					char[] buffer = new char[64];
+					char[] buffer = new char[4096];
 					int read = shell.StdErr.Read(buffer, 0, buffer.Length);
-					if (read != -1) {	// Es wurde etwas gelesen
+					if (read > 0) {	// Es wurde etwas gelesen
 						string readString = string.Empty;
 						for (int i = 0; i < read; i++) {
 							readString += buffer[i];
 						}
 
-						this.AppendText(readString);
+						this.appendOutput(readString);
 					} else {			// Ausgabestrom vorübergehend leer
 						Thread.Sleep(50);
 					}
@@ -151,6 +152,19 @@ namespace Midafen.Tmd {
 					Thread.Sleep(50);
 				}
 			}
+		}
+
+		private delegate void AppendTextHandler(string text);
+
+		/// <summary>
+		/// Called from the reader threads: the text is handed to the UI thread once the window
+		/// handle exists, since the text box may only be changed there.
+		/// </summary>
+		private void appendOutput(string text) {
+			while (!this.IsHandleCreated) {
+				Thread.Sleep(50);
+			}
+			this.BeginInvoke(new AppendTextHandler(this.AppendText), new object[] { text });
 		}
 
 		public override string SelectedText {

@@ -1,0 +1,19 @@
+#!/usr/bin/env bash
+# Installs what the program, its tests and its start need: Mono, Xvfb, the help viewer and the
+# help compiler from Debian, PowerShell from NuGet (into tools/).
+set -e
+cd "$(dirname "$0")"
+export DEBIAN_FRONTEND=noninteractive
+if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! command -v xchm >/dev/null || ! command -v chmcmd >/dev/null; then
+	apt-get update
+	apt-get install -y mono-devel xvfb xauth xchm fp-utils
+fi
+if [ ! -x tools/pwsh ]; then
+	dotnet tool install --tool-path tools PowerShell --version 7.6.10
+fi
+# PowerShell.cs names Windows' fixed path: Mono looks that name up literally in each PATH folder,
+# then opens it with the backslashes turned into slashes, so both names lead to pwsh.
+ln -sf pwsh 'tools/C:\Program Files\Windows PowerShell\v1.0\PowerShell.exe'
+mkdir -p 'tools/C:/Program Files/Windows PowerShell/v1.0'
+ln -sf "$PWD/tools/pwsh" 'tools/C:/Program Files/Windows PowerShell/v1.0/PowerShell.exe'
+dotnet build src/Tmd.csproj
