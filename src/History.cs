@@ -66,6 +66,7 @@ namespace Midafen.Tmd
 						}	
 						xWriter.Close();
 					}
+					this.saveIndex = this.historyEntries.Count;
 				}
 				catch(Exception e)
 				{

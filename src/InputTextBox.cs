@@ -149,6 +149,23 @@ namespace Midafen.Tmd
 		}
 				
 		/// <summary>
+		/// Alt with an arrow key would be taken as a dialog key under Mono and never reach
+		/// OnKeyDown.
+		/// </summary>
+		protected override bool IsInputKey(Keys keyData)
+		{
+			switch(keyData)
+			{
+				case Keys.Alt | Keys.Up:
+				case Keys.Alt | Keys.Down:
+				case Keys.Alt | Keys.Left:
+				case Keys.Alt | Keys.Right:
+					return true;
+			}
+			return base.IsInputKey(keyData);
+		}
+
+		/// <summary>
 		/// Overrides method <see cref="System.Windows.Forms.Control.OnKeyDown"/>.
 		/// </summary>
 		protected override void OnKeyDown(KeyEventArgs e)
@@ -193,6 +210,14 @@ namespace Midafen.Tmd
 						break;
 					case Keys.Right: // Alt-Right
 						shell.GoForward();
+						e.Handled = true;
+						break;
+					case Keys.PageUp: // Alt-PageUp
+						chdirSuggestor.Suggest(true);
+						e.Handled = true;
+						break;
+					case Keys.PageDown: // Alt-PageDown
+						chdirSuggestor.Suggest(false);
 						e.Handled = true;
 						break;
 				}

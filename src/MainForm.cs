@@ -604,8 +604,9 @@ namespace Midafen.Tmd
 		private void MainForm_DragDrop(object sender, System.Windows.Forms.DragEventArgs e)
 		{
 			if (e.Data.GetDataPresent(DataFormats.FileDrop)) {
-				// Only the first dropped file is used; any others are ignored.
-				string dropped = ((string[])e.Data.GetData("FileNameW"))[0];
+				// Only the first dropped file is used; any others are ignored. FileDrop holds the
+				// paths as an array everywhere; Mono's drop gives FileNameW as a single string.
+				string dropped = ((string[])e.Data.GetData(DataFormats.FileDrop))[0];
 				int CTRL = 8; //ctrl key
 				if ((e.KeyState & CTRL) == CTRL) {
 					// cd + command line

@@ -27,7 +27,7 @@ public class Gui : IDisposable
 	{
 		Form = new MainForm(args);
 		Form.Show();
-		Application.DoEvents();
+		WaitFor(() => Shell.StdIn != null, "the shell started");
 	}
 
 	/// <summary>
@@ -88,6 +88,7 @@ public class Gui : IDisposable
 	public void Type(string text, char key)
 	{
 		Input.Text = text;
+		Input.SelectionStart = text.Length;
 		Call(Input, "OnKeyPress", new KeyPressEventArgs(key));
 	}
 
@@ -99,6 +100,29 @@ public class Gui : IDisposable
 	public void Toolbar(string button)
 	{
 		Call(Form, "toolBar_ButtonClick", Get<ToolBar>("toolBar"), new ToolBarButtonClickEventArgs(Get<ToolBarButton>(button)));
+	}
+
+	/// <summary>The text of the last message box answered.</summary>
+	public string Message;
+
+	/// <summary>Clicks the button named answer in the next dialog that opens over the window.</summary>
+	public void Answer(string answer)
+	{
+		System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+		timer.Interval = 100;
+		timer.Tick += (s, e) => {
+			foreach (Form f in Application.OpenForms) {
+				foreach (Control c in f.Controls) {
+					if (f != Form && f.Visible && c is Button && c.Text.Replace("&", "") == answer) {
+						timer.Stop();
+						Message = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic) == null ? f.Text : (string)Field(f, "msgbox_text");
+						((Button)c).PerformClick();
+						return;
+					}
+				}
+			}
+		};
+		timer.Start();
 	}
 
 	public void WaitFor(Func<bool> done, string what)
