@@ -79,7 +79,25 @@ namespace Midafen.Tmd
 
 		public Shell Shell
 		{
-			set{ shell = value; }
+			set
+			{
+				// Only the active shell's edit command reaches the editor.
+				if(shell != null) shell.Edit -= new PathHandler(shell_Edit);
+				shell = value;
+				shell.Edit += new PathHandler(shell_Edit);
+			}
+		}
+
+		private void shell_Edit(object sender, PathEventArgs e)
+		{
+			if(e.Path == "")
+			{
+				StartNew();
+			}
+			else
+			{
+				OpenFile(e.Path);
+			}
 		}
 
 
@@ -118,14 +136,14 @@ namespace Midafen.Tmd
 		}
 
 		/// <summary>
-		/// Ctrl+Enter arrives as '\n' and runs the script, while plain Enter still inserts a line;
-		/// Handled keeps the '\n' out of the text.
+		/// Ctrl+Enter arrives as '\n' (under Mono as '\r' with Control held) and runs the script,
+		/// while plain Enter still inserts a line; Handled keeps the character out of the text.
 		/// </summary>
 		protected override void OnKeyPress(KeyPressEventArgs e)
 		{
 			base.OnKeyPress(e);
 
-			if( e.KeyChar == '\n' )
+			if( e.KeyChar == '\n' || (e.KeyChar == '\r' && ModifierKeys == Keys.Control) )
 			{
 				Execute();
 				e.Handled = true;
@@ -200,6 +218,14 @@ namespace Midafen.Tmd
 
 		public void OpenFile()
 		{
+			OpenFile(null);
+		}
+
+		/// <summary>
+		/// Opens path, or with null the file chosen in the dialog.
+		/// </summary>
+		public void OpenFile(string path)
+		{
 			// Set to true when opening must be abandoned: Cancel was chosen, or the requested save
 			// did not go through.
 			bool fileOpen = false;
@@ -224,15 +250,20 @@ namespace Midafen.Tmd
 
 			if(fileOpen == false)
 			{
-				// Cleared so the dialog does not offer the previously chosen name.
-				openFileDialog.FileName = "";
-				DialogResult result = openFileDialog.ShowDialog();
+				DialogResult result = DialogResult.OK;
+				if(path == null)
+				{
+					// Cleared so the dialog does not offer the previously chosen name.
+					openFileDialog.FileName = "";
+					result = openFileDialog.ShowDialog();
+					path = openFileDialog.FileName;
+				}
 				
 				if(result == DialogResult.OK)
 				{
 					try
 					{
-						using( StreamReader reader = new StreamReader( openFileDialog.OpenFile() ) )
+						using( StreamReader reader = new StreamReader( path ) )
 						{
 							this.Text = reader.ReadToEnd();
 							reader.Close();
@@ -241,7 +272,7 @@ namespace Midafen.Tmd
 						// Reset after assigning Text, because that assignment raised OnTextChanged
 						// and set the flag.
 						unsavedChanges = false;
-						filePath = openFileDialog.FileName;
+						filePath = path;
 
 						FilePathChanged( this, new PathEventArgs(filePath) );
 					}

@@ -9,6 +9,7 @@ namespace Midafen.Tmd
 		
 		public override event PathHandler DirectoryChange;
 		public override event EventHandler Exit;
+		public override event PathHandler Edit;
 
 		public CmdShell(string startDir, History history, string appDataDir) : base( startDir, history )
 		{
@@ -84,7 +85,7 @@ namespace Midafen.Tmd
 					{
 						// Skips a /d switch and rejoins the remaining tokens with single spaces,
 						// so unquoted paths with spaces still resolve.
-						int start = tokens[1] == "/d" ? 2 : 1;
+						int start = tokens[1].ToLower() == "/d" ? 2 : 1;
 						string path = string.Join(" ", tokens, start, tokens.Length-start);
 						path = Environment.ExpandEnvironmentVariables(path);
 						
@@ -114,7 +115,12 @@ namespace Midafen.Tmd
 					break;
 				case "edit":
 				{
-					// edit and exit are handled here and never written to cmd.
+					// edit and exit are handled here and never written to cmd. edit's file is
+					// resolved against the current folder.
+					string file = string.Join(" ", tokens, 1, tokens.Length-1);
+					if( Edit != null )
+						Edit(this, new PathEventArgs(file == "" ? "" : Path.GetFullPath(file)));
+
 					cmd.IsExecutable = false;
 					break;
 				}

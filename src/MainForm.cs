@@ -487,6 +487,7 @@ namespace Midafen.Tmd
 			this.Controls.Add(this.p_ToolbarShellSelector);
 			this.DockPadding.All = 5;
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+			this.KeyPreview = true;
 			this.Name = "MainForm";
 			this.Text = "Tmd";
 			this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.MainForm_KeyDown);
@@ -857,6 +858,28 @@ namespace Midafen.Tmd
 				case Keys.F1: 
 					showHelp();
 					e.Handled = true;
+					break;
+				case Keys.N:
+				case Keys.O:
+				case Keys.S:
+					// The keys that the toolbar's tooltips name do what their buttons do.
+					ToolBarButton button = null;
+					if (e.KeyData == (Keys.Control | Keys.N)) {
+						button = tbb_New;
+					}
+					else if (e.KeyData == (Keys.Control | Keys.O)) {
+						button = tbb_Open;
+					}
+					else if (e.KeyData == (Keys.Control | Keys.S)) {
+						button = tbb_Save;
+					}
+					else if (e.KeyData == (Keys.Control | Keys.Shift | Keys.S)) {
+						button = tbb_SaveAs;
+					}
+					if (button != null) {
+						toolBar_ButtonClick(toolBar, new ToolBarButtonClickEventArgs(button));
+						e.Handled = true;
+					}
 					break;
 				default:
 					break;

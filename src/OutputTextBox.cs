@@ -206,7 +206,8 @@ namespace Midafen.Tmd {
 		}
 
 		private void mi_SelectAll_Click(object sender, EventArgs e) {
-			this.SelectAll();
+			// Mono's SelectAll selects nothing once the text ends with a line break, as output does.
+			this.Select(0, this.Text.Length);
 		}
 
 		private void mi_Copy_Click(object sender, EventArgs e) {

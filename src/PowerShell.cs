@@ -22,6 +22,12 @@ namespace Midafen.Tmd {
 			remove { exit -= value; }
 		}
 
+		private event PathHandler edit;
+		public override event PathHandler Edit {
+			add { edit += value; }
+			remove { edit -= value; }
+		}
+
 		protected override void processArgs(string[] args) {
 			// Makes the shell read its commands from standard input; the given arguments are
 			// ignored.
@@ -77,7 +83,13 @@ namespace Midafen.Tmd {
 
 				// edit (Datei mit Editor öffnen)
 				case "edit":
-					// Marked as not executable, so the command is never passed to the shell.
+					// Opens the file, resolved against the current folder, in the editor, and is
+					// marked as not executable, so the command is never passed to the shell.
+					string file = string.Join(" ", cmdParts, 1, cmdParts.Length-1);
+					if (edit != null) {
+						edit(this, new PathEventArgs(file == "" ? "" :
+								System.IO.Path.GetFullPath(file)));
+					}
 					cmd.IsExecutable = false;
 					break;
 

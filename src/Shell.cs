@@ -32,6 +32,10 @@ namespace Midafen.Tmd
 
 		public abstract event PathHandler DirectoryChange;
 		public abstract event EventHandler Exit;
+		/// <summary>
+		/// Raised by the edit command with the full path of its file, or "" for a new file.
+		/// </summary>
+		public abstract event PathHandler Edit;
 
 		public abstract void ChangeDirectory(string path);
 		public abstract void ShowContents(string path);
@@ -52,10 +56,10 @@ namespace Midafen.Tmd
 		{
 			string[] tokens = new string[ cmd.Tokens.Length ];
 
-			for(int i=0; i < tokens.Length; i++)
-			{
-				tokens[i] = cmd.Tokens[i].ToLower();
-			}
+			// Only the command word is lowered: the arguments keep their case, which paths need
+			// where the file system tells cases apart.
+			cmd.Tokens.CopyTo(tokens, 0);
+			tokens[0] = tokens[0].ToLower();
 
 			return tokens;
 		}

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -38,7 +39,10 @@ public class Gui : IDisposable
 		Exception error = null;
 		Thread thread = new Thread(() => {
 			try {
-				using (Gui gui = new Gui(args)) body(gui);
+				using (Gui gui = new Gui(args)) {
+					body(gui);
+					if (gui.DialogError != null) throw gui.DialogError;
+				}
 			}
 			catch (Exception e) {
 				error = e;
@@ -105,24 +109,58 @@ public class Gui : IDisposable
 	/// <summary>The text of the last message box answered.</summary>
 	public string Message;
 
-	/// <summary>Clicks the button named answer in the next dialog that opens over the window.</summary>
-	public void Answer(string answer)
+	public Exception DialogError;
+
+	/// <summary>Runs act on each dialog shown over the window until it returns true.</summary>
+	public void OnDialog(Func<Form, bool> act)
 	{
 		System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
 		timer.Interval = 100;
 		timer.Tick += (s, e) => {
-			foreach (Form f in Application.OpenForms) {
-				foreach (Control c in f.Controls) {
-					if (f != Form && f.Visible && c is Button && c.Text.Replace("&", "") == answer) {
-						timer.Stop();
-						Message = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic) == null ? f.Text : (string)Field(f, "msgbox_text");
-						((Button)c).PerformClick();
-						return;
-					}
+			timer.Stop();
+			foreach (Form f in new ArrayList(Application.OpenForms)) {
+				try {
+					if (f != Form && f.Visible && act(f)) return;
+				}
+				catch (Exception error) {
+					// Closes the dialog, so the test goes on to report the error.
+					DialogError = error;
+					f.Close();
+					return;
 				}
 			}
+			timer.Start();
 		};
 		timer.Start();
+	}
+
+	/// <summary>Clicks the button named answer in the next dialog, after typing fileName, if any.</summary>
+	public void Answer(string answer, string fileName = null)
+	{
+		OnDialog(f => {
+			Button button = null;
+			ComboBox name = null;
+			foreach (Control c in All(f)) {
+				if (c is Button && c.Text.Replace("&", "") == answer) button = (Button)c;
+				if (c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown) name = (ComboBox)c;
+			}
+			if (button == null) return false;
+			if (fileName != null) name.Text = fileName;
+			FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+			Message = text == null ? f.Text : (string)text.GetValue(f);
+			button.PerformClick();
+			return true;
+		});
+	}
+
+	static ArrayList All(Control parent)
+	{
+		ArrayList all = new ArrayList();
+		foreach (Control c in parent.Controls) {
+			all.Add(c);
+			all.AddRange(All(c));
+		}
+		return all;
 	}
 
 	public void WaitFor(Func<bool> done, string what)
