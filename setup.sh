@@ -1,12 +1,12 @@
 #!/usr/bin/env bash
-# Installs what the program, its tests and its start need: Mono, Xvfb, the help viewer and the
-# help compiler from Debian, PowerShell from NuGet (into tools/).
+# Installs what the program, its tests and its start need: Mono, Xvfb and the help viewer
+# from Debian, PowerShell from NuGet (into tools/).
 set -e
 cd "$(dirname "$0")"
 export DEBIAN_FRONTEND=noninteractive
-if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! command -v xchm >/dev/null || ! command -v chmcmd >/dev/null; then
+if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! command -v xchm >/dev/null; then
 	apt-get update
-	apt-get install -y mono-devel xvfb xauth xchm fp-utils
+	apt-get install -y mono-devel xvfb xauth xchm
 fi
 if [ ! -x tools/pwsh ]; then
 	dotnet tool install --tool-path tools PowerShell --version 7.6.10
