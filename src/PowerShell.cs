@@ -35,12 +35,11 @@ namespace Midafen.Tmd {
 		}
 
 		public override void ChangeDirectory(string path) {
-			string cmd = string.Format("set-location \"{0}\"", path);
-			this.Execute(cmd);
+			this.Execute(this.GetChdirString(path));
 		}
 
 		public override string GetChdirString(string path) {
-			return null;
+			return string.Format("set-location \"{0}\"", path);
 		}
 
 		// Nimmt die Befehlsanalyse vor

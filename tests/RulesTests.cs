@@ -75,6 +75,7 @@ public class RulesTests
 		PowerShell shell = new PowerShell(dir, new History(dir, "h.xml"), dir);
 		ArrayList changes = Follow(shell, "Set-Location s", "cd ..", "chdir s", "set-location missing", "cd");
 		Assert.Equal(new object[] { sub, dir, sub }, changes.ToArray());
+		Assert.Equal("set-location \"" + dir + "\"", shell.GetChdirString(dir));
 	}
 
 	[Fact]
