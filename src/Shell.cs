@@ -144,6 +144,10 @@ namespace Midafen.Tmd
 				process.WaitForExit();
 				exitCode = process.ExitCode;
 			}
+			catch(ThreadAbortException)
+			{
+				// The runtime ends this background thread when the program ends: no error.
+			}
 			catch(Exception e)
 			{
 				ErrorBox.Show("Error starting process: "+e.Message);

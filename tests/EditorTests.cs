@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 using Midafen.Tmd;
 using Xunit;
@@ -155,5 +156,17 @@ public class EditorTests
 			Assert.True(gui.Form.IsDisposed);
 		}, dir);
 		Assert.Contains("echo before exit " + id, File.ReadAllText(Path.Combine(Gui.AppData, "history_cmd.xml")));
+	}
+
+	[Fact]
+	public void EndingTheShellThreadAsTheRuntimeDoesAtExitShowsNoBox()
+	{
+		Gui.Run(gui => {
+			Thread shell = (Thread)Gui.Field(gui.Shell, "executorThread");
+			// What the runtime does to a background thread when the program ends; a box would
+			// keep the thread waiting for its OK.
+			shell.Abort();
+			Assert.True(shell.Join(5000), "the shell's thread ended without a box");
+		});
 	}
 }
