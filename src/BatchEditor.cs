@@ -118,7 +118,7 @@ namespace Midafen.Tmd
 						e.Handled = true;
 						break;
 					case Keys.A:
-						SelectAll();
+						mi_SelectAll_Click(this, e);
 						e.Handled = true;
 						break;
 				}
@@ -360,7 +360,9 @@ namespace Midafen.Tmd
 
 		private void mi_SelectAll_Click(object sender, EventArgs e)
 		{
-			SelectAll();
+			// Mono's SelectAll selects nothing when the caret is at the end of text that ends with
+			// a line break, as a saved file does.
+			Select(0, Text.Length);
 		}
 
 		private void mi_Copy_Click(object sender, EventArgs e)

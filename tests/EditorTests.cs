@@ -52,16 +52,20 @@ public class EditorTests
 			gui.Toolbar("tbb_New");
 			Assert.Equal("", gui.Editor.Text);
 			Assert.Equal("Tmd - [New Batch File]", gui.Form.Text);
-			gui.Editor.Text = "x y";
+			// A saved file ends with a line break.
+			gui.Type("edit a.bat", '\r');
+			string saved = File.ReadAllText(a);
+			// Where a click below the text puts the caret.
+			gui.Editor.Select(saved.Length, 0);
 			ContextMenu menu = gui.Editor.ContextMenu;
 			menu.MenuItems[4].PerformClick();
-			Assert.Equal(3, gui.Editor.SelectionLength);
+			Assert.Equal(saved, gui.Editor.SelectedText);
 			menu.MenuItems[1].PerformClick();
 			Assert.Equal("", gui.Editor.Text);
-			Assert.Equal("x y", Clipboard.GetText());
+			Assert.Equal(saved, Clipboard.GetText());
 			menu.MenuItems[2].PerformClick();
 			menu.MenuItems[2].PerformClick();
-			Assert.Equal("x yx y", gui.Editor.Text);
+			Assert.Equal(saved + saved, gui.Editor.Text);
 		}, dir);
 	}
 
