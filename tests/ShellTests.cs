@@ -73,6 +73,7 @@ public class ShellTests
 			ComboBox selector = gui.Get<ComboBox>("cb_ShellSelector");
 			selector.SelectedIndex = 1;
 			Assert.IsType<PowerShell>(gui.Shell);
+			gui.WaitFor(() => gui.Shell.StdIn != null, "PowerShell started");
 			gui.Type("Get-Location", '\r');
 			gui.WaitForOutput(dir);
 			gui.Type("set-location /tmp", '\r');
