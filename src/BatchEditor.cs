@@ -152,7 +152,7 @@ namespace Midafen.Tmd
 		
 
 		/// <summary>
-		/// Returns false only when the user picks Cancel.
+		/// Returns false when the user picks Cancel, or when the save chosen did not go through.
 		/// </summary>
 		public bool CloseFile()
 		{
@@ -169,6 +169,10 @@ namespace Midafen.Tmd
 				if(save == DialogResult.Yes)
 				{
 					SaveFile();
+					if(unsavedChanges)
+					{
+						result = false;
+					}
 				}
 			}
 
@@ -210,6 +214,7 @@ namespace Midafen.Tmd
 			else
 			{
 				Clear();
+				unsavedChanges = false;
 				filePath = "";
 
 				FilePathChanged( this, new PathEventArgs(filePath) );

@@ -227,9 +227,8 @@ namespace Midafen.Tmd
 		/// <param name="searchStr"></param>
 		public void SearchUp(string searchStr)
 		{
-			// LastIndexOf searches backward from lastPos and includes a match starting at lastPos
-			// itself.
-			int newPos = searchedText.LastIndexOf(searchStr,lastPos);
+			// Only matches that end before lastPos count, so the current match is not found again.
+			int newPos = lastPos > 0 ? searchedText.LastIndexOf(searchStr,lastPos - 1) : -1;
 			if(newPos > -1)
 			{
 				textBox.Select(newPos,searchStr.Length);

@@ -100,11 +100,16 @@ public class EditorTests
 				down.PerformClick();
 				Assert.Contains("end of the text", gui.Message);
 				Assert.Equal(8, gui.Editor.SelectionStart);
+				((TextBox)Gui.Field(find, "tb_Find")).Text = "o";
+				up.PerformClick();
+				Assert.Equal(6, gui.Editor.SelectionStart);
+				up.PerformClick();
+				Assert.Equal(0, gui.Editor.SelectionStart);
 				((Button)Gui.Field(find, "b_Close")).PerformClick();
 				return true;
 			});
 			gui.Key(gui.Editor, Keys.Control | Keys.F);
-			Assert.Equal(8, gui.Editor.SelectionStart);
+			Assert.Equal(0, gui.Editor.SelectionStart);
 		});
 	}
 
@@ -154,6 +159,11 @@ public class EditorTests
 			gui.Type("echo before exit " + id, '\r');
 			gui.Answer("Cancel");
 			gui.Type("exit", '\r');
+			Assert.True(gui.Form.Visible);
+			// Yes, then Cancel in the save dialog that follows.
+			gui.OnDialog(f => { gui.Answer("Cancel"); f.DialogResult = DialogResult.Yes; return true; });
+			gui.Type("exit", '\r');
+			Assert.Equal("Save As", gui.Message);
 			Assert.True(gui.Form.Visible);
 			gui.Answer("No");
 			gui.Type("exit", '\r');
