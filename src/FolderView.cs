@@ -160,10 +160,9 @@ namespace Midafen.Tmd
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
 			base.OnKeyDown(e);
-			if(e.KeyCode == Keys.Return) //Key Return
+			if(e.KeyCode == Keys.Return && this.SelectedNode != null) //Key Return
 			{
 				this.isNodeSelected = true;
-				// If no node is selected, this cast yields null and the next line throws.
 				FileSystemNode node = (FileSystemNode)this.SelectedNode;
 				shell.ChangeDirectory(node.FSInfo.FullName);
 			}

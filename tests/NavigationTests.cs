@@ -65,6 +65,9 @@ public class NavigationTests
 			gui.Tree.SelectedNode = node;
 			gui.Key(gui.Tree, Keys.Return);
 			Assert.Equal(dir, gui.Shell.Location.Data);
+			gui.Tree.SelectedNode = null;
+			gui.Key(gui.Tree, Keys.Return);
+			Assert.Equal(dir, gui.Shell.Location.Data);
 			subNode.EnsureVisible();
 			Gui.Call(gui.Tree, "OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, subNode.Bounds.X + 2, subNode.Bounds.Y + 2, 0));
 			Assert.Same(subNode, gui.Tree.RightClickedNode);
