@@ -94,7 +94,8 @@ namespace Midafen.Tmd {
 		public void StopReading() {
 			this.readOutput = false;
 			// Only a thread seen as Running is joined; a reader blocked in Read or asleep is in
-			// another state and is not waited for.
+			// another state and is not waited for, but ends when it wakes, as it is no longer the
+			// current reader.
 			if (this.outputReaderThread.ThreadState == ThreadState.Running) {
 				this.outputReaderThread.Join();
 			}
@@ -107,7 +108,7 @@ namespace Midafen.Tmd {
 
 		// Liest kontinuierlich vom Standardausgabestrom
 		private void outputReader() {
-			while (this.readOutput) {
+			while (this.readOutput && Thread.CurrentThread == this.outputReaderThread) {
 				if (shell != null && shell.StdOut != null) {
 					char[] buffer = new char[4096];
 					// Asks for more than the reader buffers (1 KB), so each pass takes all that has
@@ -134,7 +135,7 @@ namespace Midafen.Tmd {
 
 		// Liest kontinuierlich vom Fehlerausgabestrom
 		private void errorReader() {
-			while (this.readOutput) {
+			while (this.readOutput && Thread.CurrentThread == this.errorReaderThread) {
 				if (shell != null && shell.StdErr != null) {
 					char[] buffer = new char[4096];
 					int read = shell.StdErr.Read(buffer, 0, buffer.Length);

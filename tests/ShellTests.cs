@@ -1,5 +1,6 @@
 using System.IO;
 using System.Resources;
+using System.Threading;
 using System.Windows.Forms;
 using Midafen.Tmd;
 using Xunit;
@@ -39,6 +40,17 @@ public class ShellTests
 			gui.Type("echo never", '\u001B');
 			Assert.Equal("", gui.Input.Text);
 		}, Gui.NewFolder());
+	}
+
+	[Fact]
+	public void ANewShellForTheOutputEndsTheReadersOfTheOldOne()
+	{
+		string dir = Gui.NewFolder();
+		OutputTextBox output = new OutputTextBox();
+		output.Shell = new CmdShell(dir, new History(dir, "h.xml"), dir);
+		Thread reader = (Thread)Gui.Field(output, "outputReaderThread");
+		output.Shell = new CmdShell(dir, new History(dir, "h.xml"), dir);
+		Assert.True(reader.Join(5000));
 	}
 
 	[Fact]
