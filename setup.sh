@@ -11,9 +11,6 @@ fi
 if [ ! -x tools/pwsh ]; then
 	dotnet tool install --tool-path tools PowerShell --version 7.6.10
 fi
-# PowerShell.cs names Windows' fixed path: Mono looks that name up literally in each PATH folder,
-# then opens it with the backslashes turned into slashes, so both names lead to pwsh.
-ln -sf pwsh 'tools/C:\Program Files\Windows PowerShell\v1.0\PowerShell.exe'
-mkdir -p 'tools/C:/Program Files/Windows PowerShell/v1.0'
-ln -sf "$PWD/tools/pwsh" 'tools/C:/Program Files/Windows PowerShell/v1.0/PowerShell.exe'
+# PowerShell.cs looks powershell up on the PATH, as Windows names it.
+ln -sf pwsh tools/powershell
 dotnet build src/Tmd.csproj

@@ -5,8 +5,8 @@ namespace Midafen.Tmd {
 	public class PowerShell : Shell {
 		public PowerShell(string startDir, History history, string appDataDir) :
 				base(startDir, history) {
-			// The executable path is fixed; no other install location is tried.
-			this.fileName = "C:\\Program Files\\Windows PowerShell\\v1.0\\PowerShell.exe";
+			// Looked up on the PATH, as cmd is, wherever Windows installs it.
+			this.fileName = "powershell";
 			this.chdirCmds = new string[] { "cd", "chdir", "set-location" };
 		}
 
