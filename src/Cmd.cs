@@ -40,7 +40,7 @@ namespace Midafen.Tmd
 
 		public string ToXml()
 		{
-			return "<cmd>" + cmdStr + "</cmd>";
+			return "<cmd>" + System.Security.SecurityElement.Escape(cmdStr) + "</cmd>";
 		}
 
 		/// <summary>

@@ -3,11 +3,11 @@ namespace Midafen.Tmd {
 	/// Drive kinds with fixed numeric values running from zero to five.
 	/// </summary>
 	public enum DriveType {
-		Remote = 0,
+		Remote = 3,
 		Removable = 1,
 		Fixed = 2,
-		RamDisk = 3,
+		RamDisk = 5,
 		CDRom = 4,
-		UnkownType = 5
+		UnkownType = 0
 	}
 }

@@ -141,10 +141,13 @@ namespace Midafen.Tmd
 				{
 					last = last.Next;
 				}
-				// The ends are joined so that Next and Previous never return null. Code that walks
-				// the list must stop by identity.
-				last.Next = first;
-				first.Previous = last;
+				// With isCircular, the ends are joined so that Next and Previous never return null.
+				// Code that walks such a list must stop by identity.
+				if(isCircular)
+				{
+					last.Next = first;
+					first.Previous = last;
+				}
 			}
 			return first;
 		}

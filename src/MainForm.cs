@@ -578,7 +578,7 @@ namespace Midafen.Tmd
 
 		}
 
-		// this will be called from another thread
+		// Raised by the exit command from Shell.Execute, on the UI thread
 		private void shell_Exit(object sender, EventArgs e) {
 			Close();
 		}

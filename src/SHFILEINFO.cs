@@ -8,7 +8,7 @@ namespace Midafen.Tmd {
 	/// </summary>
 	public struct SHFILEINFO {
 		public IntPtr hIcon;
-		public IntPtr iIcon;
+		public int iIcon;
 		public uint dwAttributes;
 
 		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
