@@ -114,8 +114,9 @@ namespace Midafen.Tmd
 
 
 		/// <summary>
-		/// Runs on the executor thread and blocks in WaitForExit until the shell ends. stdIn stays
-		/// null until the start succeeds, so Execute ignores input before then.
+		/// Runs on the executor thread and blocks in WaitForExit until the shell ends. stdIn is null
+		/// until the start succeeds and again once the shell has ended, so Execute ignores input
+		/// then.
 		/// </summary>
 		private void starter()
 		{
@@ -143,6 +144,7 @@ namespace Midafen.Tmd
 
 				process.WaitForExit();
 				exitCode = process.ExitCode;
+				stdIn = null;
 			}
 			catch(ThreadAbortException)
 			{

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using System.Resources;
 using System.Threading;
@@ -38,6 +39,13 @@ public class ShellTests
 			gui.Toolbar("tbb_Execute");
 			gui.WaitForOutput(">echo by toolbar");
 			gui.Type("echo never", '\u001B');
+			Assert.Equal("", gui.Input.Text);
+			// A shell that has ended by itself takes no more lines, and the program goes on.
+			Process process = (Process)Gui.Field(gui.Shell, "process");
+			Thread starter = (Thread)Gui.Field(gui.Shell, "executorThread");
+			process.Kill();
+			Assert.True(starter.Join(5000));
+			gui.Type("echo after the end", '\r');
 			Assert.Equal("", gui.Input.Text);
 		}, Gui.NewFolder());
 	}
