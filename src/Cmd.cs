@@ -85,8 +85,7 @@ namespace Midafen.Tmd
 				end++;
 			}
 
-			string[] result = toks.ToArray( typeof( string ) ) as string[];
-			return result;
+			return toks.ToArray( typeof( string ) ) as string[];
 		}
 	}
 }

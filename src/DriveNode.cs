@@ -11,7 +11,7 @@ namespace Midafen.Tmd
 		{
 			Nodes.Clear();
 
-			DriveInfo info = (DriveInfo)(object)fsInfo;
+			DriveInfo info = (DriveInfo)fsInfo;
 			// A drive that is not ready, such as an empty CD drive, gets no children instead of an
 			// error.
 			if( info.IsReady )

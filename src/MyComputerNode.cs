@@ -14,7 +14,7 @@ namespace Midafen.Tmd
 			// Cleared first so that expanding again does not duplicate the drives.
 			Nodes.Clear();
 
-			MyComputerInfo computerInfo = (MyComputerInfo)(object)fsInfo;
+			MyComputerInfo computerInfo = (MyComputerInfo)fsInfo;
 			object[] contents = computerInfo.GetContents();
 			foreach(object content in contents)
 			{
