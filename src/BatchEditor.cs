@@ -233,7 +233,7 @@ namespace Midafen.Tmd
 		{
 			// Set to true when opening must be abandoned: Cancel was chosen, or the requested save
 			// did not go through.
-			bool fileOpen = false;
+			bool openCancelled = false;
 
 			if(unsavedChanges)
 			{
@@ -241,19 +241,19 @@ namespace Midafen.Tmd
 
 				if(save == DialogResult.Cancel)
 				{
-					fileOpen = true;
+					openCancelled = true;
 				}
 				if(save == DialogResult.Yes)
 				{
 					SaveFile();
 					if(unsavedChanges)
 					{
-						fileOpen = true;
+						openCancelled = true;
 					}
 				}
 			}
 
-			if(fileOpen == false)
+			if(openCancelled == false)
 			{
 				DialogResult result = DialogResult.OK;
 				if(path == null)

@@ -76,8 +76,8 @@ namespace Midafen.Tmd
 			// ones. The returned Link is the copy of the passed node, not the list head.
 			Link first = new 
 				Link(null,old.Data);
-			Link newFirst = first;
-			Link newPassedPoint = old;
+			Link newPassedPoint = first;
+			Link passedPoint = old;
 			for(
 					;
 					old.Previous != null;
@@ -87,8 +87,8 @@ namespace Midafen.Tmd
 				// prepended before the copied B.
 				first = new Link(old.Previous.Data,first);
 			}
-			first = newFirst;
-			old = newPassedPoint;
+			first = newPassedPoint;
+			old = passedPoint;
 			for(
 					;
 					old.Next != null;
@@ -97,7 +97,7 @@ namespace Midafen.Tmd
 				// Later items are appended after the copy of the passed node.
 				first = new Link(first,old.Next.Data);
 			}
-			return newFirst;
+			return newPassedPoint;
 		}
 
 		/// <summary>
@@ -111,9 +111,9 @@ namespace Midafen.Tmd
 			// A null or empty array gives null.
 			if(objArr != null && objArr.Length > 0)
 			{
-				foreach(object objInFS in objArr)
+				foreach(object obj in objArr)
 				{		
-					first = new Link(first,objInFS);
+					first = new Link(first,obj);
 				}
 				// Go to first link.
 				while(first.Previous != null)

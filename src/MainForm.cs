@@ -652,10 +652,10 @@ namespace Midafen.Tmd
 		private void mi_InsertPath_Click(object sender, System.EventArgs e)
 		{
 			if (tv_Folders.RightClickedNode != null) {
-				FileSystemNode fsInfo = (FileSystemNode)tv_Folders.RightClickedNode;
+				FileSystemNode node = (FileSystemNode)tv_Folders.RightClickedNode;
 				// The path is quoted so paths with spaces stay one argument, and it goes into
 				// whichever of input box or editor last had focus.
-				tb_LastFocused.SelectedText = String.Format("\"{0}\"", fsInfo.FSInfo.FullName);
+				tb_LastFocused.SelectedText = String.Format("\"{0}\"", node.FSInfo.FullName);
 				tb_LastFocused.Focus();
 			}
 		}
@@ -663,11 +663,11 @@ namespace Midafen.Tmd
 		private void mi_CopyPath_Click(object sender, System.EventArgs e)
 		{
 			if (tv_Folders.RightClickedNode != null) {
-				FileSystemNode fsInfo = (FileSystemNode)tv_Folders.RightClickedNode;
+				FileSystemNode node = (FileSystemNode)tv_Folders.RightClickedNode;
 				try {
 					// The second argument keeps the text on the clipboard after the program exits.
 					// Clipboard access can fail when another process holds it, hence the catch.
-					Clipboard.SetDataObject(String.Format("\"{0}\"", fsInfo.FSInfo.FullName), true);
+					Clipboard.SetDataObject(String.Format("\"{0}\"", node.FSInfo.FullName), true);
 				}
 				catch (Exception exc) {
 					ErrorBox.Show("Error writing path to clipboard: " + exc.Message);
@@ -679,8 +679,8 @@ namespace Midafen.Tmd
 		private void mi_OpenExplorer_Click(object sender, System.EventArgs e)
 		{
 			if (tv_Folders.RightClickedNode != null) {
-				FileSystemNode fsInfo = (FileSystemNode)tv_Folders.RightClickedNode;
-				string cmd = String.Format("explorer \"{0}\"", fsInfo.FSInfo.FullName);
+				FileSystemNode node = (FileSystemNode)tv_Folders.RightClickedNode;
+				string cmd = String.Format("explorer \"{0}\"", node.FSInfo.FullName);
 				shell.Execute(cmd);
 				tb_Input.Focus();
 			}
@@ -689,8 +689,8 @@ namespace Midafen.Tmd
 		private void mi_ShowContents_Click(object sender, System.EventArgs e)
 		{
 			if (tv_Folders.RightClickedNode != null) {
-				FileSystemNode fsInfo = (FileSystemNode)tv_Folders.RightClickedNode;
-				shell.ShowContents(fsInfo.FSInfo.FullName);
+				FileSystemNode node = (FileSystemNode)tv_Folders.RightClickedNode;
+				shell.ShowContents(node.FSInfo.FullName);
 			}
 		}
 
