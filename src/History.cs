@@ -76,7 +76,7 @@ namespace Midafen.Tmd
 		}
 		
 		/// <summary>
-		/// Loads the cmd cmdHistory.
+		/// Loads the cmd history.
 		/// </summary>
 		public void Load()
 		{

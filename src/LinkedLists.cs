@@ -3,7 +3,7 @@ using System;
 namespace Midafen.Tmd
 {
 	/// <summary>
-	/// A doubly linked Link.
+	/// A link of a doubly linked list.
 	/// </summary>
 	public class Link
 	{
@@ -74,14 +74,10 @@ namespace Midafen.Tmd
 		{
 			// The copy starts at the passed node, then prepends earlier nodes and appends later
 			// ones. The returned Link is the copy of the passed node, not the list head.
-			Link first = new 
-				Link(null,old.Data);
+			Link first = new Link(null,old.Data);
 			Link newPassedPoint = first;
 			Link passedPoint = old;
-			for(
-					;
-					old.Previous != null;
-					old = old.Previous)
+			for( ; old.Previous != null; old = old.Previous)
 			{
 				// Each earlier item becomes the new head. For old list A-B-C passed at B, A is
 				// prepended before the copied B.
@@ -89,10 +85,7 @@ namespace Midafen.Tmd
 			}
 			first = newPassedPoint;
 			old = passedPoint;
-			for(
-					;
-					old.Next != null;
-					old = old.Next)
+			for( ; old.Next != null; old = old.Next)
 			{
 				// Later items are appended after the copy of the passed node.
 				first = new Link(first,old.Next.Data);
@@ -103,7 +96,7 @@ namespace Midafen.Tmd
 		/// <summary>
 		/// Creates a new <see cref="LinkedList"/>.
 		/// </summary>
-		/// <param name="objArr">the other linked list to create this one from</param>
+		/// <param name="objArr">the objects to link, in order</param>
 		/// <returns>the new linked list</returns>
 		public static Link CreateFromArray(object[] objArr)
 		{
@@ -127,7 +120,7 @@ namespace Midafen.Tmd
 		/// <summary>
 		/// Creates a circular <see cref="LinkedList"/>.
 		/// </summary>
-		/// <param name="objArr">the other linked list to create this one from</param>
+		/// <param name="objArr">the objects to link, in order</param>
 		/// <param name="isCircular">to make circular or not</param>
 		/// <returns>the new linked list</returns>
 		public static Link CreateFromArray(Object[] objArr, bool isCircular)
